@@ -21,7 +21,7 @@ namespace App1111.Trainer
         private readonly Button _checkTrainerButton = new Button{Text = "Vérifier les formateurs disponibles",BackgroundColor = StyleResource.GalneTecGreenColor,TextColor =StyleResource.ButtonTextColor,HorizontalOptions = LayoutOptions.FillAndExpand,CornerRadius = 20};
         private readonly Label _lblFooter = new Label {IsVisible = false, FontSize = 16, HorizontalOptions = LayoutOptions.Center};
         private static readonly Label ClientTitleLabel = new Label {Text = "Clients disponibles",FontSize = 18,TextColor = Color.Black,HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.StartAndExpand, Margin = new Thickness(0, 0, 0,0),BackgroundColor = Color.FromHex("e3e2e2"),FontFamily = "HelveticaNeue-Medium" };
-        private readonly ListView _clientList = new ListView { HasUnevenRows = true, ItemTemplate = new DataTemplate(typeof(TrainerClientRowView)), SeparatorColor = Color.Black};
+        private readonly ListView _clientList = new ListView { HasUnevenRows = true, ItemTemplate = new DataTemplate(typeof(ClientRowView)), SeparatorColor = Color.Black};
         private static readonly Label TrainerTitleLabel = new Label {Text = "Formateurs disponibles", FontSize = 18,TextColor = Color.Black, HorizontalOptions = LayoutOptions.FillAndExpand,VerticalOptions = LayoutOptions.StartAndExpand,Margin = new Thickness(0, 0, 0, 0),BackgroundColor = Color.FromHex("e3e2e2"),FontFamily = "HelveticaNeue-Medium"};
         private readonly ListView _trainerList= new ListView { HasUnevenRows = true, ItemTemplate = new DataTemplate(typeof(TrainerRowView))  ,SeparatorColor = Color.Black};
 

@@ -5,6 +5,8 @@ using Android.Support.V7.App;
 using System;
 using System.Runtime.CompilerServices;
 
+[assembly: Xamarin.Forms.Dependency(typeof(App1111.Droid.Helpers.SaveAndLoad_Android))]
+
 namespace App1111.Droid.Helpers
 {
     /// <summary>
