@@ -27,6 +27,7 @@ namespace ConsoleDevice
         private string _loading;
         private Page _shown;
         private bool _commandDone = true;
+        private string _printed;
 
         /// <summary>
         /// The dialog that waits for an answer: its text, its choices and what answering does.
@@ -306,8 +307,6 @@ namespace ConsoleDevice
             {
             }
         }
-
-        private string _printed;
 
         private void PrintScreen()
         {

@@ -2,7 +2,6 @@
 // and numbers each thing a person can act on (buttons, image buttons, views with a tap gesture,
 // list rows, tabs, fields).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;

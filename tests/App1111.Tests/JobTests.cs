@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using ZXing;
 using ZXing.Net.Mobile.Forms;
@@ -251,7 +252,7 @@ namespace App1111.Tests
         }
 
         [Fact]
-        public void AccessCodeEncodesTheDateAndTheUsersNumber()
+        public async Task AccessCodeEncodesTheDateAndTheUsersNumber()
         {
             using (var app = new AppSession())
             {
@@ -262,7 +263,7 @@ namespace App1111.Tests
                 var source = app.Phone.Invoke(() =>
                     ((StackLayout)((ContentPage)app.Phone.CurrentPage).Content).Children.OfType<ZXingBarcodeImageView>().Single().Source);
                 var bmp = new MemoryStream();
-                ((StreamImageSource)source).Stream(CancellationToken.None).Result.CopyTo(bmp);
+                (await ((StreamImageSource)source).Stream(CancellationToken.None)).CopyTo(bmp);
                 var bytes = bmp.ToArray();
                 var width = BitConverter.ToInt32(bytes, 18);
                 var height = -BitConverter.ToInt32(bytes, 22);

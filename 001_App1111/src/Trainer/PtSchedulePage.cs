@@ -180,7 +180,7 @@ namespace App1111.Trainer
 
             string res = "";
             UserDialogs.Instance.ShowLoading("mise à jour....", MaskType.Black);
-            Task.Run(async () =>
+            await Task.Run(async () =>
             {
                 res = await DataController.UpdatePtSession(session.SqlAppointmentId + ";" + status);
             }).ContinueWith(result =>
