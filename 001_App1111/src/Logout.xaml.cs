@@ -49,12 +49,12 @@ namespace App1111
                             res = await DataController.PerformLogout();
                         }
 
-                        // If the logout call fails, the user still goes to the start menu, but the
-                        // saved login and App.MobUser are left unchanged.
+                        // If the logout call fails, the saved login and App.MobUser are left
+                        // unchanged, so the user goes back to the start menu of their role.
                         if (!res)
                         {
                             UserDialogs.Instance.Alert("Quelque chose c'est mal passé. Merci d'essayer plus tard");
-                                NavigationPage startMenu = new NavigationPage(new StartMenu());
+                                NavigationPage startMenu = new NavigationPage(new StartMenu(App.MobUser.Role));
                                 startMenu.SetValue(NavigationPage.BarBackgroundColorProperty, StyleResource.StatusBarColor);
                                 startMenu.SetValue(NavigationPage.BarTextColorProperty, StyleResource.BarTextColor);
                                 App.Current.MainPage = startMenu;

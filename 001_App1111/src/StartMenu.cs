@@ -27,16 +27,16 @@ namespace App1111
         /// </summary>
         private void BuildGridStructure()
         {
-            // On iOS the fixed-height text rows shrink from 40 to 20 units.
+            // On iOS the fixed-height text row shrinks from 40 to 20 units.
             if (Device.RuntimePlatform == "iOS")
             {
                 _textGridHeight = 20;
             }
 
-            // Rows 0 and 2 share the leftover height equally (6* each), while rows 1 and 3 keep
-            // the fixed _textGridHeight.
+            // Rows 0 to 2 hold the icon buttons and share the leftover height equally (6* each),
+            // while row 3 keeps the fixed _textGridHeight.
             _grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(6, GridUnitType.Star) });
-            _grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(_textGridHeight, GridUnitType.Absolute) });
+            _grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(6, GridUnitType.Star) });
             _grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(6, GridUnitType.Star) });
             _grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(_textGridHeight, GridUnitType.Absolute) });
 

@@ -131,6 +131,11 @@ namespace App1111.Tests
             return new HttpClient().PostAsync(ServerUrl + action, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
         }
 
+        /// <summary>
+        /// Stops the gym server, as when the phone loses the network.
+        /// </summary>
+        public void StopServer() => _server.StopAsync().GetAwaiter().GetResult();
+
         public string File(string name)
         {
             var path = Path.Combine(DataFolder, name);

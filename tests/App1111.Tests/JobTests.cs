@@ -67,6 +67,14 @@ namespace App1111.Tests
                 app.Phone.Send("b");
                 app.TapDay(Today.AddDays(3));
                 Assert.Contains("Pilates", app.Ready("Nom du formateur: Sofia Rossi"));
+
+                // Signed in, the tab of the user's own location comes first.
+                app.Phone.Send("b");
+                app.Phone.Send("b");
+                app.SignIn("lea", "lea1");
+                app.Tap("Horaire de cours");
+                app.TapDay(Today.AddDays(1));
+                Assert.Contains("Onglets : [1] Centre | [2] Nord *", app.Ready("Boxe"));
             }
         }
 
@@ -88,6 +96,10 @@ namespace App1111.Tests
                 app.WaitFor("Annuler terminé");
                 OpenYoga(app);
                 app.Ready("Reserve maintenant");
+
+                app.StopServer();
+                app.Tap("Reserve maintenant");
+                app.WaitFor("[alerte] Un erreur est survenue, veuillez réessayer plus tard");
             }
         }
 

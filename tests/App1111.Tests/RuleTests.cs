@@ -153,7 +153,7 @@ namespace App1111.Tests
                 app.Tap("Commentaires");
                 app.Tap("Proposer");
                 app.WaitFor("[alerte] Le texte des commentaires ne peut pas être vide");
-                app.Type("{", new string('a', 3000));
+                app.Type("{", new string('a', 3001));
                 app.Ready("{aaa");
                 app.Tap("Proposer");
                 app.WaitFor("[alerte] Les commentaires ne peuvent pas dépasser 3000 caractères");
@@ -169,6 +169,14 @@ namespace App1111.Tests
                 app.SignIn("marie", "marie1");
                 app.Tap("Déconnecter");
                 app.Answer("Annuler");
+                app.Ready("Programme Sportif");
+                Assert.Contains("\"UserId\":\"c1\"", app.File("Auth.txt"));
+
+                // A sign-out the server does not confirm keeps the user too.
+                app.StopServer();
+                app.Tap("Déconnecter");
+                app.Answer("Oui");
+                app.WaitFor("[alerte] Quelque chose c'est mal passé");
                 app.Ready("Programme Sportif");
                 Assert.Contains("\"UserId\":\"c1\"", app.File("Auth.txt"));
             }

@@ -91,7 +91,7 @@ namespace App1111.Client
                         Insta.GestureRecognizers.Add(instaClick);
                         // The feedback label is filled only when there is feedback text. Otherwise
                         // it keeps no text, and its spot in the layout stays empty.
-                        if(aboutUsModel.ClientFeedback != string.Empty || !string.IsNullOrEmpty(aboutUsModel.ClientFeedback))
+                        if(aboutUsModel.ClientFeedback != string.Empty && !string.IsNullOrEmpty(aboutUsModel.ClientFeedback))
                         {
                             var feedback = new FormattedString();
                             feedback.Spans.Add(new Span
@@ -347,16 +347,15 @@ namespace App1111.Client
         }
 
 		/// <summary>
-		/// This returns null for null input. The returned source wraps one stream that is made once
-		/// and given back by every call to its factory.
+		/// This returns null for null input. Each call to the returned source's factory makes a new
+		/// stream over the bytes, so the image can be loaded again.
 		/// </summary>
 		public static ImageSource ConvertImage(byte[] imageData)
 		{
 			if(imageData == null)
 				return null;
 			var bytes = (byte[])imageData;
-			var stream = new MemoryStream(bytes);
-			var imageSource = ImageSource.FromStream(() => stream);
+			var imageSource = ImageSource.FromStream(() => new MemoryStream(bytes));
 			return imageSource;
 		}
 	}

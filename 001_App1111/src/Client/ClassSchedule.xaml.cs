@@ -100,16 +100,16 @@ namespace App1111.Client
                             {
                                 Device.BeginInvokeOnMainThread(async () =>
                                 {
-                                    // Runs after the fetch even if it faulted; LstEventsDay would
-                                    // then hold its previous value, or null on first use.
-                                    if (LstEventsDay.Count != 0)
+                                    // GetAllDayEvents gives null for a body of null; then, as with
+                                    // no class, nothing opens and the overlay is hidden.
+                                    if (LstEventsDay != null && LstEventsDay.Count != 0)
                                     {
                                         var page = new NortaLinPage(LstEventsDay.First());
                                         await Navigation.PushAsync(page, true).ConfigureAwait(false);
                                     }
                                     UserDialogs.Instance.HideLoading();
                                 });
-                            }).ConfigureAwait(false);
+                            });
                         }
                         else if (select.Count > 1)
                         {
@@ -121,7 +121,7 @@ namespace App1111.Client
                                     selectedDate.Value.Date.ToString(selectedDate.Value.ToString("dd/MM/yyyy"),
                                         new CultureInfo("en-US")) +
                                     "");
-                            await Navigation.PushAsync(page, true).ConfigureAwait(false);
+                            await Navigation.PushAsync(page, true);
                         }
                     }
                 }

@@ -83,7 +83,7 @@ namespace App1111.Client
                             Result = false;
                             return;
                         }
-                        else if (_feedbackText.Text.Length >= 3000)
+                        else if (_feedbackText.Text.Length > 3000)
                         {
                             UserDialogs.Instance.Alert("Les commentaires ne peuvent pas dépasser 3000 caractères");
                             Result = false;

@@ -48,7 +48,7 @@ namespace App1111.Client
                         var userLocation = App1111.Helpers.Helpers.GetMobUser().DefaultLocation;
                         // When nothing is returned, no tabs are added and the page stays empty
                         // apart from the loading overlay being hidden.
-                        if (lstEventsDay.Count > 0)
+                        if (lstEventsDay != null && lstEventsDay.Count > 0)
                         {
                             // One tab per IdLocation in ascending order; each tab's title is taken
                             // from the first class in its group.
@@ -61,10 +61,10 @@ namespace App1111.Client
                                 Children.Add(new ListClasses(list.ListClasses, strName));
                             }
 
-                            // The tab whose TabIndex text equals the user's DefaultLocation
-                            // becomes current; when none matches, CurrentPage is given null.
-                            var page = Children.ToList().FirstOrDefault(cd => cd.TabIndex.ToString() == userLocation);
-                            CurrentPage = page;
+                            // The tab of the location whose id equals the user's DefaultLocation
+                            // becomes current; when none matches, the first tab stays current.
+                            var page = Children.ElementAtOrDefault(lists.ToList().FindIndex(l => l.IdLocation.ToString() == userLocation));
+                            CurrentPage = page ?? CurrentPage;
                         }
 
                         UserDialogs.Instance.HideLoading();

@@ -24,13 +24,13 @@ namespace App1111.Client
                 VerticalOptions = LayoutOptions.CenterAndExpand,
                 IsVisible = false
             };
-            // The same label instance is set as both the header and the footer.
+            // The header gets its own label, as a view can have only one parent.
             _lblFooter = new Label {HorizontalOptions = LayoutOptions.Center};
             Title = title;
 
             lstClassView = new ListView
             {
-                Header = _lblFooter,
+                Header = new Label {HorizontalOptions = LayoutOptions.Center},
                 ItemTemplate = new DataTemplate(typeof(ClassRowView)),
                 SeparatorColor = Color.FromHex("#ddd"),
                 VerticalOptions = LayoutOptions.FillAndExpand,

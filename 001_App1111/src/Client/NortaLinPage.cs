@@ -152,7 +152,11 @@ namespace App1111.Client
                     image = new Image() { Source = ImageSource.FromFile("O7MF4F0.png") };
                 }
 
-                if (sqlApp.IsPlaceBook)
+                if (string.IsNullOrEmpty(App.MobUser.Role))
+                {
+                    // Signed out, the button only opens the sign-in page.
+                }
+                else if (sqlApp.IsPlaceBook)
                 {
                     bookBtn.Clicked += OnActionSheetSimpleClicked;
                     this.availablePosition = sqlApp.RemainingPlaces;
@@ -299,7 +303,7 @@ namespace App1111.Client
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            if (isbokded.Result)
+                            if (isbokded != null && isbokded.Result)
                             {
                                 var navPage = new NavigationPage(new StartMenu(App.MobUser.Role));
 
@@ -314,7 +318,7 @@ namespace App1111.Client
                             else
                             {
                                 UserDialogs.Instance.HideLoading();
-                                UserDialogs.Instance.Alert(isbokded.Reason, null, null);
+                                UserDialogs.Instance.Alert(isbokded?.Reason ?? "Un erreur est survenue, veuillez réessayer plus tard", null, null);
                             }
                         });
                     });
@@ -363,7 +367,7 @@ namespace App1111.Client
                             {
                                 Device.BeginInvokeOnMainThread(() =>
                                 {
-                                    if (isbokded.Result)
+                                    if (isbokded != null && isbokded.Result)
                                     {
                                         var navPage = new NavigationPage(new StartMenu(App.MobUser.Role))
                                         {
@@ -379,7 +383,7 @@ namespace App1111.Client
                                     else
                                     {
                                         UserDialogs.Instance.HideLoading();
-                                        UserDialogs.Instance.Alert(isbokded.Reason, null, null);
+                                        UserDialogs.Instance.Alert(isbokded?.Reason ?? "Un erreur est survenue, veuillez réessayer plus tard", null, null);
                                     }
 
                                 });

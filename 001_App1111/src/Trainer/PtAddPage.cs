@@ -20,9 +20,9 @@ namespace App1111.Trainer
         private readonly Button _sbmtBtn = new Button {Text = "Programmer une session PT",BackgroundColor = StyleResource.GalneTecGreenColor,TextColor = StyleResource.ButtonTextColor,CornerRadius = 20};
         private readonly Button _checkTrainerButton = new Button{Text = "Vérifier les formateurs disponibles",BackgroundColor = StyleResource.GalneTecGreenColor,TextColor =StyleResource.ButtonTextColor,HorizontalOptions = LayoutOptions.FillAndExpand,CornerRadius = 20};
         private readonly Label _lblFooter = new Label {IsVisible = false, FontSize = 16, HorizontalOptions = LayoutOptions.Center};
-        private static readonly Label ClientTitleLabel = new Label {Text = "Clients disponibles",FontSize = 18,TextColor = Color.Black,HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.StartAndExpand, Margin = new Thickness(0, 0, 0,0),BackgroundColor = Color.FromHex("e3e2e2"),FontFamily = "HelveticaNeue-Medium" };
+        private readonly Label ClientTitleLabel = new Label {Text = "Clients disponibles",FontSize = 18,TextColor = Color.Black,HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.StartAndExpand, Margin = new Thickness(0, 0, 0,0),BackgroundColor = Color.FromHex("e3e2e2"),FontFamily = "HelveticaNeue-Medium" };
         private readonly ListView _clientList = new ListView { HasUnevenRows = true, ItemTemplate = new DataTemplate(typeof(ClientRowView)), SeparatorColor = Color.Black};
-        private static readonly Label TrainerTitleLabel = new Label {Text = "Formateurs disponibles", FontSize = 18,TextColor = Color.Black, HorizontalOptions = LayoutOptions.FillAndExpand,VerticalOptions = LayoutOptions.StartAndExpand,Margin = new Thickness(0, 0, 0, 0),BackgroundColor = Color.FromHex("e3e2e2"),FontFamily = "HelveticaNeue-Medium"};
+        private readonly Label TrainerTitleLabel = new Label {Text = "Formateurs disponibles", FontSize = 18,TextColor = Color.Black, HorizontalOptions = LayoutOptions.FillAndExpand,VerticalOptions = LayoutOptions.StartAndExpand,Margin = new Thickness(0, 0, 0, 0),BackgroundColor = Color.FromHex("e3e2e2"),FontFamily = "HelveticaNeue-Medium"};
         private readonly ListView _trainerList= new ListView { HasUnevenRows = true, ItemTemplate = new DataTemplate(typeof(TrainerRowView))  ,SeparatorColor = Color.Black};
 
         private string _clientId;
@@ -158,6 +158,7 @@ namespace App1111.Trainer
                     _searchBar,
                     ClientTitleLabel,
                     _clientList,
+                    _noRes,
                     TrainerTitleLabel,
                     _trainerList,
                     _noResTrainer,
@@ -260,7 +261,7 @@ namespace App1111.Trainer
                     return;
                 }
 
-                string status=null;
+                string status="";
 
                 var startTimeSpan = DateTime.ParseExact(_calDate + " " + _startTime.Time, "dd/MM/yyyy HH:mm:ss",
                     CultureInfo.InvariantCulture);
@@ -313,8 +314,9 @@ namespace App1111.Trainer
                         {
                             var result = await DataController.AddPtSchedule(pts, _typePt);
                             // status is captured by both lambdas; it is only written here and read
-                            // in the continuation, which runs after this task finishes.
-                            status = result;
+                            // in the continuation, which runs after this task finishes. A null
+                            // result, like a failed call, shows the generic failure.
+                            status = result ?? "";
                         })
                         .ContinueWith(result2 =>
                         {
@@ -384,8 +386,8 @@ namespace App1111.Trainer
             
             Device.BeginInvokeOnMainThread(() =>
             {              
-                // A null Text gives null, which is not 0, so it takes the filter branch.
-                if (keyWord?.Trim().Length!=0)
+                // Null, empty or blank text takes the branch that restores the full list.
+                if (!string.IsNullOrWhiteSpace(keyWord))
                 {
                     _filterdLstClient = _lstClient.Where(c => c.FullName.ToLower().Trim().Contains(keyWord.ToLower().Trim())).ToList();
                     _clientList.IsVisible = true;
@@ -402,8 +404,10 @@ namespace App1111.Trainer
                 }
                 else
                 {
-                    // Blank or whitespace text restores the full list without changing visibility.
+                    // Blank or whitespace text restores the full list and shows it again.
                     _clientList.ItemsSource = _lstClient;
+                    _clientList.IsVisible = true;
+                    _noRes.IsVisible = false;
                 }
             });
           
@@ -441,15 +445,14 @@ namespace App1111.Trainer
                     {
                         // The result replaces _lstClient, so the search filter afterwards works on
                         // this fetched list.
-                        _lstClient = await DataController.GetClients();
+                        _lstClient = await DataController.GetClients() ?? new List<Client2>();
                        
                     }).ContinueWith(result =>
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            // _lstClient is assumed non-null here; a null from GetClients makes
-                            // this throw inside the continuation, outside the enclosing try, and
-                            // the loading dialog then stays up.
+                            // A null from GetClients was replaced by an empty list above, so
+                            // _lstClient is never null here.
                             if (_lstClient.Count != 0)
                             {
                                 _clientList.ItemsSource = _lstClient;
