@@ -32,15 +32,16 @@ namespace App1111.Droid.PdfRender
 
                     if (e.NewElement != null)
                     {
-                        var client = new WebClient();
-                        client.QueryString.Add("authString", App1111.Helpers.Helpers.GetAuthString());
-
                         // The download always writes to the same external storage file, so each
                         // call overwrites the previous programme.
                         var targetPath = Environment.ExternalStorageDirectory.Path + "/FitnessProgSolmeNo" + ".pdf";
-                        // DownloadFile blocks until the whole PDF is written, so the viewer is
-                        // only loaded once the file exists.
-                        client.DownloadFile(DataController.ServerUrl + "getPtPDF", targetPath);
+                        using (var client = new WebClient())
+                        {
+                            client.QueryString.Add("authString", App1111.Helpers.Helpers.GetAuthString());
+                            // The download is awaited without blocking the UI thread, and the
+                            // viewer is only loaded once the whole PDF is written.
+                            await client.DownloadFileTaskAsync(DataController.ServerUrl + "getPtPDF", targetPath);
+                        }
 
                         var customWebView = Element as CustomWebView;
 
@@ -56,8 +57,10 @@ namespace App1111.Droid.PdfRender
                     }
                 }
             }
-            catch (Exception ex)
-            { }
+            catch (Exception)
+            {
+                UserDialogs.Instance.Alert("Impossible de charger le programme, veuillez réessayer plus tard");
+            }
         }
     }
 }
