@@ -68,7 +68,7 @@ namespace App1111.Tests
                 app.TapDay(Today.AddDays(3));
                 Assert.Contains("Pilates", app.Ready("Nom du formateur: Sofia Rossi"));
 
-                // Signed in, the tab of the user's own location comes first.
+                // Signed in, the tab of the user's own location is the current one.
                 app.Phone.Send("b");
                 app.Phone.Send("b");
                 app.SignIn("lea", "lea1");

@@ -91,7 +91,7 @@ namespace App1111.Client
                         Insta.GestureRecognizers.Add(instaClick);
                         // The feedback label is filled only when there is feedback text. Otherwise
                         // it keeps no text, and its spot in the layout stays empty.
-                        if(aboutUsModel.ClientFeedback != string.Empty && !string.IsNullOrEmpty(aboutUsModel.ClientFeedback))
+                        if(!string.IsNullOrEmpty(aboutUsModel.ClientFeedback))
                         {
                             var feedback = new FormattedString();
                             feedback.Spans.Add(new Span
