@@ -4,15 +4,15 @@ using App1111;
 using App1111.Droid.Helpers;
 using Xamarin.Forms;
 
-[assembly: ExportRenderer(typeof(Xamarin.Forms.Entry), typeof(MyAndriodEntry))]
+[assembly: ExportRenderer(typeof(Xamarin.Forms.Entry), typeof(MyAndroidEntry))]
 namespace App1111.Droid.Helpers
 {
     /// <summary>
     /// Restyles every Xamarin.Forms Entry with fixed padding and the EntryBorder drawable.
     /// </summary>
-    public class MyAndriodEntry : Xamarin.Forms.Platform.Android.EntryRenderer
+    public class MyAndroidEntry : Xamarin.Forms.Platform.Android.EntryRenderer
     {
-        public MyAndriodEntry(Context context) : base(context)
+        public MyAndroidEntry(Context context) : base(context)
         {
         }
 
