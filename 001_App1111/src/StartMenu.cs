@@ -20,7 +20,7 @@ namespace App1111
         /// </summary>
         private static int _textGridHeight = 40;
         readonly Grid _grid;
-        readonly Image _beachImage;
+        readonly Image _logoImage;
 
         /// <summary>
         /// Builds the rows and columns of the menu grid
@@ -66,7 +66,7 @@ namespace App1111
         public StartMenu()
         {
             _grid = new Grid();
-            _beachImage = new Image { Aspect = Aspect.AspectFit, Source = "logo175.png", Margin = new Thickness(0, 40, 0, 40) };
+            _logoImage = new Image { Aspect = Aspect.AspectFit, Source = "logo175.png", Margin = new Thickness(0, 40, 0, 40) };
 
             NavigationPage.SetHasNavigationBar(this, false);
             BackgroundColor = Color.FromHex("#fff");
@@ -90,7 +90,7 @@ namespace App1111
                 HorizontalOptions = LayoutOptions.StartAndExpand,
                 VerticalOptions = LayoutOptions.StartAndExpand,
                 Children = {
-                    _beachImage,
+                    _logoImage,
                     _grid }
             };
 
@@ -173,11 +173,11 @@ namespace App1111
         public StartMenu(string role)
         {
             _grid = new Grid();
-            _beachImage = new Image { Aspect = Aspect.AspectFit, Source = "logo175.png", Margin = new Thickness(0, 40, 0, 40) };
+            _logoImage = new Image { Aspect = Aspect.AspectFit, Source = "logo175.png", Margin = new Thickness(0, 40, 0, 40) };
             // The logo gets 10 more units of top margin on iOS than elsewhere, 50 against 40.
             if (Device.RuntimePlatform == "iOS")
             {
-                _beachImage.Margin = new Thickness(0, 50, 0, 40);
+                _logoImage.Margin = new Thickness(0, 50, 0, 40);
             }
 
             NavigationPage.SetHasNavigationBar(this, false);
@@ -216,7 +216,7 @@ namespace App1111
                 HorizontalOptions = LayoutOptions.StartAndExpand,
                 VerticalOptions = LayoutOptions.StartAndExpand,
                 Children = {
-                    _beachImage,
+                    _logoImage,
                     _grid }
             };
 

@@ -41,33 +41,33 @@ namespace App1111.Client
 
             lblSubject.SetBinding(Label.TextProperty, "Subject");
 
-            var lblType = new Label
+            var lblEmployee = new Label
             {
                 FontAttributes = FontAttributes.Bold,
                 FontSize = 12,
                 TextColor = Color.FromHex("#666")
             };
 
-            lblType.SetBinding(Label.TextProperty, "EmployeeName");
+            lblEmployee.SetBinding(Label.TextProperty, "EmployeeName");
 
-            var stackSubType = new StackLayout { Orientation = StackOrientation.Horizontal };
-            stackSubType.Children.Add(lblType);
+            var stackEmployee = new StackLayout { Orientation = StackOrientation.Horizontal };
+            stackEmployee.Children.Add(lblEmployee);
 
-            var lblEmployee = new Label
+            var lblDate = new Label
             {
                 FontSize = 12,
                 TextColor = Color.FromHex("#666"),
                 Margin = new Thickness(0, 0, 0, 0)
             };
 
-            lblEmployee.SetBinding(Label.TextProperty, "Date");
+            lblDate.SetBinding(Label.TextProperty, "Date");
 
 
 
             var stackInfo = new StackLayout { Padding = new Thickness(10, 0, 0, 0), Spacing = 0, HorizontalOptions = LayoutOptions.FillAndExpand };
             stackInfo.Children.Add(lblSubject);
-            stackInfo.Children.Add(stackSubType);
-            stackInfo.Children.Add(lblEmployee);
+            stackInfo.Children.Add(stackEmployee);
+            stackInfo.Children.Add(lblDate);
 
             // Height is fixed at 12 so the tap arrow stays small beside the text block.
             var arrowImg = new Image { Source = ImageSource.FromFile("tap.png"), HorizontalOptions = LayoutOptions.End, HeightRequest = 12 };

@@ -10,7 +10,7 @@ namespace App1111.Client
     {
         private readonly Label _footerTxt;
         private readonly Editor _feedbackText;
-        private readonly Button _logInBtn;
+        private readonly Button _submitBtn;
         /// <summary>
         /// Set true at construction and re-evaluated on each submit; the continuation reads it to
         /// decide whether to send.
@@ -40,7 +40,7 @@ namespace App1111.Client
             };
 
            
-            _logInBtn = new Button
+            _submitBtn = new Button
             {
                 Text = "Proposer",
                 TextColor = App1111.Helpers.StyleResource.ButtonTextColor,
@@ -56,8 +56,8 @@ namespace App1111.Client
             var stackFinal = new StackLayout { Padding = new Thickness(10, 10, 10, 10) };
             stackFinal.Children.Add(_footerTxt);
             stackFinal.Children.Add(stackFeedback);
-            stackFinal.Children.Add(_logInBtn);
-            _logInBtn.Clicked += LogInBtn_Clicked;
+            stackFinal.Children.Add(_submitBtn);
+            _submitBtn.Clicked += SubmitBtn_Clicked;
             // Starts as true, but every click rewrites it before it is read.
             Result = true;
             Content = new ScrollView() { Content = stackFinal };
@@ -67,7 +67,7 @@ namespace App1111.Client
         /// Validation runs on a background task and sending runs afterwards on the main thread, so
         /// the sequence is: overlay shown, text checked, then sent or overlay hidden.
         /// </summary>
-        private void LogInBtn_Clicked(object sender, EventArgs e)
+        private void SubmitBtn_Clicked(object sender, EventArgs e)
         {
             Device.BeginInvokeOnMainThread(() =>
             {
