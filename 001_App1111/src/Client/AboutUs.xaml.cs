@@ -30,21 +30,21 @@ namespace App1111.Client
             }
             ImageReplacement.IsVisible = true;
             BackgroundColor = Color.White;
-            GetMembership();
+            LoadAboutUs();
         }
 
         /// <summary>
         /// This list holds the carousel items for this page instance. It is public and is filled
-        /// only by GetMembership.
+        /// only by LoadAboutUs.
         /// </summary>
         public List<CarrouselItem> list = new List<CarrouselItem>();
-        public void GetMembership()
+        public void LoadAboutUs()
         {
             var aboutUsModel = new AboutUsModel();
             try
             {
                 // The loading overlay is queued on the main thread so it works no matter which
-                // thread calls GetMembership.
+                // thread calls LoadAboutUs.
                 Device.BeginInvokeOnMainThread(() => UserDialogs.Instance.ShowLoading("Chargement ...",MaskType.Black));
                 // The fetch runs on a worker thread so the constructor returns at once.
                 // aboutUsModel is captured and reassigned inside the task, and the continuation
@@ -162,7 +162,7 @@ namespace App1111.Client
                                 ImageReplacement.IsVisible = false;
                                 CarouselZoos.IsVisible = true;
                                 // The field list is set as ItemsSource only after all items are
-                                // added. The list is never replaced, so calling GetMembership
+                                // added. The list is never replaced, so calling LoadAboutUs
                                 // again would append more items to it.
                                 CarouselZoos.ItemsSource = this.list;
                             }

@@ -11,7 +11,7 @@ namespace App1111.Client
 {
     public class NortaLinPage: ContentPage
     {
-        private readonly int _sqlAppS;
+        private readonly int _sqlAppointmentId;
         private DateTime now;
         private bool availability;
         private List<Int32> availablePosition;
@@ -32,7 +32,7 @@ namespace App1111.Client
 
             try
             {
-                _sqlAppS = sqlApp.SqlAppointmentId;
+                _sqlAppointmentId = sqlApp.SqlAppointmentId;
                 var absoluteLayOut = new AbsoluteLayout
                 {
                     HeightRequest = 250,
@@ -163,7 +163,7 @@ namespace App1111.Client
                 }
                 else
                 {
-                    bookBtn.Clicked += BookBtn_clikcked;
+                    bookBtn.Clicked += BookBtn_Clicked;
                 }
                 
 
@@ -287,23 +287,23 @@ namespace App1111.Client
         }
 
         public void CancelBtnFunction() {
-            BookResult isbokded;
+            BookResult bookResult;
             try
             {
-                isbokded = null;
+                bookResult = null;
                 Device.BeginInvokeOnMainThread(() => {
                     UserDialogs.Instance.ShowLoading("Annuler votre réservation...",
                         MaskType.None);
                 });
                     Task.Run(async () =>
                     {
-                        var result = await DataController.CancelBooking(_sqlAppS.ToString());
-                        isbokded = result;
+                        var result = await DataController.CancelBooking(_sqlAppointmentId.ToString());
+                        bookResult = result;
                     }).ContinueWith((result) =>
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            if (isbokded != null && isbokded.Result)
+                            if (bookResult != null && bookResult.Result)
                             {
                                 var navPage = new NavigationPage(new StartMenu(App.MobUser.Role));
 
@@ -318,7 +318,7 @@ namespace App1111.Client
                             else
                             {
                                 UserDialogs.Instance.HideLoading();
-                                UserDialogs.Instance.Alert(isbokded?.Reason ?? "Un erreur est survenue, veuillez réessayer plus tard", null, null);
+                                UserDialogs.Instance.Alert(bookResult?.Reason ?? "Un erreur est survenue, veuillez réessayer plus tard", null, null);
                             }
                         });
                     });
@@ -329,9 +329,9 @@ namespace App1111.Client
             }
         }
 
-        public void BookBtnFunction(String positon = "0")
+        public void BookBtnFunction(String position = "0")
         {
-            BookResult isbokded;
+            BookResult bookResult;
             try
             {
                 var mobUser = Helpers.Helpers.GetMobUser();
@@ -354,20 +354,20 @@ namespace App1111.Client
                     }
                     else
                     {
-                        isbokded = null;
+                        bookResult = null;
                         Device.BeginInvokeOnMainThread(() => {
                             UserDialogs.Instance.ShowLoading("Réservation de votre classe...",
                                 MaskType.None);
                         });
                             Task.Run(async () =>
                             {
-                                var result = await DataController.PerformBooking(_sqlAppS.ToString(), positon);
-                                isbokded = result;
+                                var result = await DataController.PerformBooking(_sqlAppointmentId.ToString(), position);
+                                bookResult = result;
                             }).ContinueWith((result) =>
                             {
                                 Device.BeginInvokeOnMainThread(() =>
                                 {
-                                    if (isbokded != null && isbokded.Result)
+                                    if (bookResult != null && bookResult.Result)
                                     {
                                         var navPage = new NavigationPage(new StartMenu(App.MobUser.Role))
                                         {
@@ -383,7 +383,7 @@ namespace App1111.Client
                                     else
                                     {
                                         UserDialogs.Instance.HideLoading();
-                                        UserDialogs.Instance.Alert(isbokded?.Reason ?? "Un erreur est survenue, veuillez réessayer plus tard", null, null);
+                                        UserDialogs.Instance.Alert(bookResult?.Reason ?? "Un erreur est survenue, veuillez réessayer plus tard", null, null);
                                     }
 
                                 });
@@ -397,7 +397,7 @@ namespace App1111.Client
 
         }
 
-        private void BookBtn_clikcked(object sender, EventArgs e)
+        private void BookBtn_Clicked(object sender, EventArgs e)
         {
             BookBtnFunction("0");
         }

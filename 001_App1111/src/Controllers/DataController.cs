@@ -226,7 +226,7 @@ namespace App1111.Controllers
             return new byte[0];
         }
 
-        public static async Task<BookResult> PerformBooking(string sqlApId, string positon = "")
+        public static async Task<BookResult> PerformBooking(string sqlApId, string position = "")
         {
             // The default BookResult is returned on a non-success status or on any exception.
             // Callers cannot tell a failed request from a server reply that holds default values.
@@ -238,7 +238,7 @@ namespace App1111.Controllers
                 // The positon key is included only when a value is given. A null or empty position
                 // sends just authString and classId, so the server cannot tell between the two
                 // cases. The key spelling must match what the server expects.
-                if (String.IsNullOrEmpty(positon))
+                if (String.IsNullOrEmpty(position))
                 {
                     var dict = new Dictionary<string, string>
                         {{"authString", Helpers.Helpers.GetAuthString()}, {"classId", sqlApId}};
@@ -249,7 +249,7 @@ namespace App1111.Controllers
                     var dict = new Dictionary<string, string>
                     {
                         {"authString", Helpers.Helpers.GetAuthString()}, {"classId", sqlApId},
-                        {"positon", positon}
+                        {"positon", position}
                     };
                     content = new FormUrlEncodedContent(dict);
                 }
@@ -377,7 +377,7 @@ namespace App1111.Controllers
 
         public static async Task<List<MessageInfo>> GetUserMessages()
         {
-            List<MessageInfo> membershipViewModel = new List<MessageInfo>();
+            List<MessageInfo> messages = new List<MessageInfo>();
             try
             {
                 var client = new HttpClient();
@@ -392,21 +392,21 @@ namespace App1111.Controllers
                 {
                     if (response.IsSuccessStatusCode)
                     {
-                        membershipViewModel =
+                        messages =
                             JsonConvert.DeserializeObject<List<MessageInfo>>(await response.Content.ReadAsStringAsync());
-                        return membershipViewModel;
+                        return messages;
                     }
                 }
             }
             catch (Exception e)
             {
-                return membershipViewModel;
+                return messages;
             }
 
-            return membershipViewModel;
+            return messages;
         }
 
-        public static async Task<MobUser> AuthenticateUser(string userNumber, string userPass)
+        public static async Task<MobUser> AuthenticateUser(string userName, string userPass)
         {
             // On a failed request, an exception, or a reply that is not authenticated, the caller
             // gets a MobUser whose IsAuthenticated comes from the server or from the default.
@@ -416,7 +416,7 @@ namespace App1111.Controllers
             {
                 var client = new HttpClient();
                 var dict = new Dictionary<string, string>
-                    {{"userName", userNumber}, {"pass", userPass}};
+                    {{"userName", userName}, {"pass", userPass}};
                 var content = new FormUrlEncodedContent(dict);
 
                 Uri uri = new Uri($"{ServerUrl}AuthenticateUser");
@@ -577,7 +577,7 @@ namespace App1111.Controllers
 
         public static async Task<AboutUsModel> GetAboutUs()
         {
-            AboutUsModel membershipViewModel = new AboutUsModel();
+            AboutUsModel aboutUs = new AboutUsModel();
             try
             {
                 var client = new HttpClient();
@@ -591,18 +591,18 @@ namespace App1111.Controllers
                 {
                     if (response.IsSuccessStatusCode)
                     {
-                        membershipViewModel = JsonConvert.DeserializeObject<AboutUsModel>(
+                        aboutUs = JsonConvert.DeserializeObject<AboutUsModel>(
                             await response.Content.ReadAsStringAsync());
-                        return membershipViewModel;
+                        return aboutUs;
                     }
                 }
             }
             catch (Exception e)
             {
-                return membershipViewModel;
+                return aboutUs;
             }
 
-            return membershipViewModel;
+            return aboutUs;
         }
 
 

@@ -183,16 +183,16 @@ namespace App1111.Trainer
             // exactly the parse pattern; e.g. "05/03/2024" + " " + 17:30:00 gives "05/03/2024
             // 17:30:00". A date in any other shape makes ParseExact throw, and this handler has no
             // catch.
-            var startTimeSpan = DateTime.ParseExact(_calDate + " " + _startTime.Time, "dd/MM/yyyy HH:mm:ss",
+            var startDateTime = DateTime.ParseExact(_calDate + " " + _startTime.Time, "dd/MM/yyyy HH:mm:ss",
                 CultureInfo.InvariantCulture);
 
-            var endTimeSpan = DateTime.ParseExact(_calDate + " " + _endTime.Time, "dd/MM/yyyy HH:mm:ss",
+            var endDateTime = DateTime.ParseExact(_calDate + " " + _endTime.Time, "dd/MM/yyyy HH:mm:ss",
                 CultureInfo.InvariantCulture);
 
 
             // Equal times count as invalid too, so the 17:00 default in both pickers must be
             // changed before trainers can be checked.
-            int comparisonResult = DateTime.Compare(startTimeSpan, endTimeSpan);
+            int comparisonResult = DateTime.Compare(startDateTime, endDateTime);
             _isValid = true;
             if (comparisonResult >= 0)
             {
@@ -263,15 +263,15 @@ namespace App1111.Trainer
 
                 string status="";
 
-                var startTimeSpan = DateTime.ParseExact(_calDate + " " + _startTime.Time, "dd/MM/yyyy HH:mm:ss",
+                var startDateTime = DateTime.ParseExact(_calDate + " " + _startTime.Time, "dd/MM/yyyy HH:mm:ss",
                     CultureInfo.InvariantCulture);
 
-                var endTimeSpan = DateTime.ParseExact(_calDate + " " + _endTime.Time, "dd/MM/yyyy HH:mm:ss",
+                var endDateTime = DateTime.ParseExact(_calDate + " " + _endTime.Time, "dd/MM/yyyy HH:mm:ss",
                     CultureInfo.InvariantCulture);
 
              
 
-                int comparisonResult = DateTime.Compare(startTimeSpan, endTimeSpan);
+                int comparisonResult = DateTime.Compare(startDateTime, endDateTime);
                 _isValid = true;
                 // Unlike the trainer check, this does not return; it clears _isValid so the client
                 // check and the submit below are skipped.
@@ -295,8 +295,8 @@ namespace App1111.Trainer
                     // from, so the server receives the picked day and times unchanged.
                     PtSchedule pts = new PtSchedule
                     {
-                        StartDate = startTimeSpan.ToString("dd/MM/yyyy HH:mm:ss"),
-                        EndDate = endTimeSpan.ToString("dd/MM/yyyy HH:mm:ss"),
+                        StartDate = startDateTime.ToString("dd/MM/yyyy HH:mm:ss"),
+                        EndDate = endDateTime.ToString("dd/MM/yyyy HH:mm:ss"),
                         ClientID = _clientId,
                         Status = "programmé".ToUpper(),
                         TrainerID = _trainerId
@@ -491,14 +491,14 @@ namespace App1111.Trainer
                 {
                     // Parsed and reformatted inside the task, so the times read are those picked
                     // when it runs, not when the button was tapped.
-                    var startTimeSpan = DateTime.ParseExact(_calDate + " " + _startTime.Time, "dd/MM/yyyy HH:mm:ss",
+                    var startDateTime = DateTime.ParseExact(_calDate + " " + _startTime.Time, "dd/MM/yyyy HH:mm:ss",
                         CultureInfo.InvariantCulture);
 
-                    var endTimeSpan = DateTime.ParseExact(_calDate + " " + _endTime.Time, "dd/MM/yyyy HH:mm:ss",
+                    var endDateTime = DateTime.ParseExact(_calDate + " " + _endTime.Time, "dd/MM/yyyy HH:mm:ss",
                         CultureInfo.InvariantCulture);
 
-                   var startTStr = startTimeSpan.ToString("dd/MM/yyyy HH:mm:ss");
-                   var endTStr = endTimeSpan.ToString("dd/MM/yyyy HH:mm:ss");
+                   var startTStr = startDateTime.ToString("dd/MM/yyyy HH:mm:ss");
+                   var endTStr = endDateTime.ToString("dd/MM/yyyy HH:mm:ss");
                     var result = await DataController.GetAvailableTrainers(startTStr, endTStr);
                     _lstTrainers = result;
                 })
