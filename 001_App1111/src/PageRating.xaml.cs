@@ -47,10 +47,8 @@ namespace App1111
             // The request runs off the UI thread. Its reply is carried to the continuation through
             // the captured res, which stays "0" if the request throws.
             Task.Run(async () => {
-                string req = await DataController.SubmitRating(_messageInfoMain.Id.ToString(),
+                res = await DataController.SubmitRating(_messageInfoMain.Id.ToString(),
                      ratingValue.ToString(), _messageInfoMain.IdPt.ToString());
-
-                res = req;
             }).ContinueWith(result => {
                 // Dialogs and navigation must run on the main thread, because the continuation
                 // runs on a pool thread.

@@ -354,9 +354,7 @@ namespace App1111.Client
 		{
 			if(imageData == null)
 				return null;
-			var bytes = (byte[])imageData;
-			var imageSource = ImageSource.FromStream(() => new MemoryStream(bytes));
-			return imageSource;
+			return ImageSource.FromStream(() => new MemoryStream(imageData));
 		}
 	}
 }

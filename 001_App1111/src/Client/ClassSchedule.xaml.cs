@@ -113,14 +113,12 @@ namespace App1111.Client
                         }
                         else if (select.Count > 1)
                         {
-                            // The date text is used as a format string; every digit is a
-                            // custom-format placeholder that repeats the day, month or year
-                            // figures of the date, and the result goes to IntermediateTabPage for
-                            // its fetch.
-                            var page = new IntermediateTabPage("" +
+                            // The date text is used again as a format string, whose digits are
+                            // copied as they are, so IntermediateTabPage gets the day as
+                            // dd/MM/yyyy for its title and its fetch.
+                            var page = new IntermediateTabPage(
                                     selectedDate.Value.Date.ToString(selectedDate.Value.ToString("dd/MM/yyyy"),
-                                        new CultureInfo("en-US")) +
-                                    "");
+                                        new CultureInfo("en-US")));
                             await Navigation.PushAsync(page, true);
                         }
                     }

@@ -37,10 +37,9 @@ namespace App1111.Client
                 });
                 Task.Run(async () =>
                 {
-                    var lstEventsDay = await DataController.GetAllDayEvents(date);
                     // The field is assigned from a worker thread and read inside the main-thread
                     // continuation that follows.
-                    this.lstEventsDay = lstEventsDay;
+                    lstEventsDay = await DataController.GetAllDayEvents(date);
                 }).ContinueWith(result =>
                 {
                     Device.BeginInvokeOnMainThread(() =>

@@ -277,9 +277,8 @@ namespace App1111.Client
 
         private async void OnActionSheetSimpleClicked(object sender, EventArgs e)
         {
-            var temp = this.availablePosition.ConvertAll(i => i.ToString());
             string action = await DisplayActionSheet("Veuillez choisir votre siège",
-                "Annuler",null, temp.ToArray());
+                "Annuler",null, this.availablePosition.ConvertAll(i => i.ToString()).ToArray());
             if (action != null && !action.ToLower().Equals("cancel") && !action.ToLower().Equals("annuler")) {
                     BookBtnFunction(action);
             }
@@ -297,8 +296,7 @@ namespace App1111.Client
                 });
                     Task.Run(async () =>
                     {
-                        var result = await DataController.CancelBooking(_sqlAppointmentId.ToString());
-                        bookResult = result;
+                        bookResult = await DataController.CancelBooking(_sqlAppointmentId.ToString());
                     }).ContinueWith((result) =>
                     {
                         Device.BeginInvokeOnMainThread(() =>
@@ -361,8 +359,7 @@ namespace App1111.Client
                         });
                             Task.Run(async () =>
                             {
-                                var result = await DataController.PerformBooking(_sqlAppointmentId.ToString(), position);
-                                bookResult = result;
+                                bookResult = await DataController.PerformBooking(_sqlAppointmentId.ToString(), position);
                             }).ContinueWith((result) =>
                             {
                                 Device.BeginInvokeOnMainThread(() =>

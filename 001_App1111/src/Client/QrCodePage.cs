@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using App1111.Helpers;
@@ -47,7 +46,6 @@ namespace App1111.Client
             });
             Task.Run(() =>
             {
-                var provider = CultureInfo.InvariantCulture;
                 var dt = DateTime.Now;
                 int timeStamp = dt.Hour;
                 

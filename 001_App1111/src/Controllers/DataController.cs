@@ -209,8 +209,7 @@ namespace App1111.Controllers
                 {
                     if (response.IsSuccessStatusCode)
                     {
-                        var imageByte = await response.Content.ReadAsByteArrayAsync();
-                        return imageByte;
+                        return await response.Content.ReadAsByteArrayAsync();
                     }
                 }
             }
@@ -263,7 +262,7 @@ namespace App1111.Controllers
                 {
                     if (response.IsSuccessStatusCode)
                     {
-                        isBooked = JsonConvert.DeserializeObject<Models.BookResult>(
+                        isBooked = JsonConvert.DeserializeObject<BookResult>(
                             await response.Content.ReadAsStringAsync());
                         return isBooked;
                     }
@@ -296,7 +295,7 @@ namespace App1111.Controllers
                 {
                     if (response.IsSuccessStatusCode)
                     {
-                        isBooked = JsonConvert.DeserializeObject<Models.BookResult>(
+                        isBooked = JsonConvert.DeserializeObject<BookResult>(
                             await response.Content.ReadAsStringAsync());
                         return isBooked;
                     }
@@ -615,11 +614,10 @@ namespace App1111.Controllers
             {
                 string authString = Helpers.Helpers.GetAuthString();
                 var client = new HttpClient();
-                string url = $"{ServerUrl}SetRegToken";
                 var dict = new Dictionary<string, string>
                     {{"token", token}, {"authString", authString}, { "devType", devType } };
                 var content = new FormUrlEncodedContent(dict);
-                Uri uri = new Uri($"{url}");
+                Uri uri = new Uri($"{ServerUrl}SetRegToken");
                 using (var response =
                     await client.PostAsync(uri, content)
                         .ConfigureAwait(false))

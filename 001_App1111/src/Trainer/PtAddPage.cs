@@ -45,7 +45,7 @@ namespace App1111.Trainer
             IsVisible = false,
             VerticalOptions = LayoutOptions.CenterAndExpand,
             HorizontalOptions = LayoutOptions.StartAndExpand,
-            Margin=(Thickness)15
+            Margin=15
         };
 
         private readonly TimePicker _startTime;
@@ -499,8 +499,7 @@ namespace App1111.Trainer
 
                    var startTStr = startDateTime.ToString("dd/MM/yyyy HH:mm:ss");
                    var endTStr = endDateTime.ToString("dd/MM/yyyy HH:mm:ss");
-                    var result = await DataController.GetAvailableTrainers(startTStr, endTStr);
-                    _lstTrainers = result;
+                    _lstTrainers = await DataController.GetAvailableTrainers(startTStr, endTStr);
                 })
                 .ContinueWith(result =>
                 {

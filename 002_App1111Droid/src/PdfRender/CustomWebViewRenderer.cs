@@ -34,7 +34,7 @@ namespace App1111.Droid.PdfRender
                     {
                         // The download always writes to the same external storage file, so each
                         // call overwrites the previous programme.
-                        var targetPath = Environment.ExternalStorageDirectory.Path + "/FitnessProgSolmeNo" + ".pdf";
+                        var targetPath = Environment.ExternalStorageDirectory.Path + "/FitnessProgSolmeNo.pdf";
                         using (var client = new WebClient())
                         {
                             client.QueryString.Add("authString", App1111.Helpers.Helpers.GetAuthString());
