@@ -53,7 +53,7 @@ namespace App1111.Client
                             // from the first class in its group.
                             var lists =
                                 lstEventsDay.GroupBy(p => p.IdLocation, p => p, (key, g) => new { IdLocation = key, ListClasses = g.ToList() })
-                                    .OrderBy(f => f.IdLocation);
+                                    .OrderBy(f => f.IdLocation).ToList();
                             foreach (var list in lists)
                             {
                                 var strName = list.ListClasses.FirstOrDefault()?.Location;
@@ -62,7 +62,7 @@ namespace App1111.Client
 
                             // The tab of the location whose id equals the user's DefaultLocation
                             // becomes current; when none matches, the first tab stays current.
-                            var page = Children.ElementAtOrDefault(lists.ToList().FindIndex(l => l.IdLocation.ToString() == userLocation));
+                            var page = Children.ElementAtOrDefault(lists.FindIndex(l => l.IdLocation.ToString() == userLocation));
                             CurrentPage = page ?? CurrentPage;
                         }
 
