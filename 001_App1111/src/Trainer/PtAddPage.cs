@@ -312,11 +312,10 @@ namespace App1111.Trainer
                     // BeginInvokeOnMainThread because it touches dialogs and navigation.
                     Task.Run(async () =>
                         {
-                            var result = await DataController.AddPtSchedule(pts, _typePt);
                             // status is captured by both lambdas; it is only written here and read
                             // in the continuation, which runs after this task finishes. A null
                             // result, like a failed call, shows the generic failure.
-                            status = result ?? "";
+                            status = await DataController.AddPtSchedule(pts, _typePt) ?? "";
                         })
                         .ContinueWith(result2 =>
                         {
